@@ -6,7 +6,7 @@ using System.Security.Permissions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using TelbeniaUtilities;
+using Telbenia.Utilities;
 
 namespace TelteRio
 {
