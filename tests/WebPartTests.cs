@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace Telbenia.Tests
@@ -21,6 +22,18 @@ namespace Telbenia.Tests
         static string Url(string app) { return "http://127.0.0.1:8080/" + app + "/Default.aspx"; }
 
         static string Get(string app) { return new WebClient().DownloadString(Url(app)); }
+
+        /// <summary>Gets the page once it shows the error, or no longer does: Mono may notice a moved file late.</summary>
+        static string GetWhenError(string app, bool shown)
+        {
+            string page = Get(app);
+            for (int i = 0; i < 40 && page.Contains("Message: ") != shown; i++)
+            {
+                Thread.Sleep(250);
+                page = Get(app);
+            }
+            return page;
+        }
 
         static string Find(string page, string pattern) { return Regex.Match(page, pattern).Groups[1].Value; }
 
@@ -89,18 +102,21 @@ namespace Telbenia.Tests
             try
             {
                 string missing = "Message: The file '/{0}/_controltemplates/Custom/VisualPartControl.ascx' does not exist.";
-                string page = Get("TelteRio");
+                string page = GetWhenError("TelteRio", true);
                 Assert.Contains(string.Format(missing, "TelteRio") + "<p>Source: System.Web<p>InnerException: <p>StackTrace: ", page);
                 Assert.Contains("<p>TargetSite: ", page);
                 Assert.Contains("CreateChildControls&nbsp;Error:&nbsp;The&nbsp;file", page);
-                page = Get("Public");
+                page = GetWhenError("Public", true);
                 Assert.Contains(string.Format(missing, "Public"), page);
                 Assert.DoesNotContain("Full Trust Web Part", page);
             }
             finally
             {
                 foreach (string app in new[] { "TelteRio", "Public" })
+                {
                     File.Move(site + app + ".ascx", site + app + "/_controltemplates/Custom/VisualPartControl.ascx");
+                    GetWhenError(app, false);
+                }
             }
         }
     }
