@@ -42,11 +42,11 @@ namespace Telbenia.Tests
         }
 
         [Fact]
-        public void IsSubsetOfHoldsOnlyWhenBothFlagsMatch()
+        public void IsSubsetOfHoldsUnlessOnlyThisIsUnrestricted()
         {
             Assert.True(Restricted().IsSubsetOf(Restricted()));
             Assert.True(Unrestricted().IsSubsetOf(Unrestricted()));
-            Assert.False(Restricted().IsSubsetOf(Unrestricted()));
+            Assert.True(Restricted().IsSubsetOf(Unrestricted()));
             Assert.False(Unrestricted().IsSubsetOf(Restricted()));
             Assert.Throws<ArgumentException>(() => Restricted().IsSubsetOf(OtherType));
         }

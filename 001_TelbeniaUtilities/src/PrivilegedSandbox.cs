@@ -9,7 +9,7 @@ namespace Telbenia.Utilities
     /// <summary>
     /// Callers must hold the permission at link time; only the immediate caller is checked.
     /// </summary>
-    [PrivilegedSandboxPermission(SecurityAction.LinkDemand)]
+    [PrivilegedSandboxPermission(SecurityAction.LinkDemand, Unrestricted = true)]
     public class PrivilegedSandbox
     {
         public Control LoadControl(string virtualPath)

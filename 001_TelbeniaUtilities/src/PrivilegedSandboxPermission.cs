@@ -59,7 +59,7 @@ namespace Telbenia.Utilities {
 
         /// <summary>
         /// With a null target, only a restricted permission counts as a subset. Otherwise it is a
-        /// subset only when both flags match.
+        /// subset when it is restricted or the target is unrestricted.
         /// </summary>
         public override bool IsSubsetOf(IPermission target) {
             if (null == target) {
@@ -67,7 +67,7 @@ namespace Telbenia.Utilities {
             }
             try {
                 PrivilegedSandboxPermission targetPermission = (PrivilegedSandboxPermission)target;
-                if (this.unrestricted.Equals(targetPermission.unrestricted)) {
+                if (!this.unrestricted || targetPermission.unrestricted) {
                     return true;
                 }
                 return false;
