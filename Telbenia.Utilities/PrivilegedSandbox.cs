@@ -22,16 +22,16 @@ namespace Telbenia.Utilities
                 // permissions do not block the load.
                 System.Security.PermissionSet ps = new System.Security.PermissionSet(PermissionState.Unrestricted);
                 ps.Assert();
-                WindowsImpersonationContext oWic = null;
+                WindowsImpersonationContext impersonationContext = null;
                 try
                 {
                     // A zero token makes the load run under the process identity.
-                    oWic = WindowsIdentity.Impersonate(IntPtr.Zero);
+                    impersonationContext = WindowsIdentity.Impersonate(IntPtr.Zero);
                     returnValue = tempControl.LoadControl(virtualPath);
                 }
                 finally
                 {
-                    oWic.Undo();
+                    impersonationContext.Undo();
                 }
             }
             finally

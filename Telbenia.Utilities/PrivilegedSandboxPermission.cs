@@ -81,8 +81,8 @@ namespace Telbenia.Utilities {
         /// A missing or empty Unrestricted attribute leaves the current flag unchanged; a value
         /// that is not a boolean makes Convert.ToBoolean throw FormatException.
         /// </summary>
-        public override void FromXml(SecurityElement PassedElement) {
-            string parameter = PassedElement.Attribute("Unrestricted");
+        public override void FromXml(SecurityElement element) {
+            string parameter = element.Attribute("Unrestricted");
             if (!String.IsNullOrEmpty(parameter)){
                 this.unrestricted = Convert.ToBoolean(parameter);
             }

@@ -43,11 +43,11 @@ namespace TelteRio
                     Context.Trace.Write(this.GetType().Name, String.Concat("Begin ", sMethod));
                 }
 
-                PrivilegedSandbox SafeCode = new PrivilegedSandbox();
+                PrivilegedSandbox sandbox = new PrivilegedSandbox();
                 // The template is loaded by virtual path through PrivilegedSandbox; the "as" cast
                 // yields null if the file's class differs, and the next line then throws into the
                 // catch.
-                VisualPartControl childControl = SafeCode.LoadControl("~/_controltemplates/Custom/VisualPartControl.ascx") 
+                VisualPartControl childControl = sandbox.LoadControl("~/_controltemplates/Custom/VisualPartControl.ascx") 
                                             as VisualPartControl;
                 childControl.ControlProperty = "Control Property: Initially set from Web Part class";
                 Controls.Add(childControl);
